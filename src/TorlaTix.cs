@@ -1604,7 +1604,7 @@ namespace TorlaTix
 
                                     iRowCounter++;
 
-                                    if (sCombinedSQL.Contains("Is Sysadmin") && sCombinedSQL.Contains("1"))
+                                    if (sCombinedSQL.Contains("Is Sysadmin") && sCombinedSQL.Contains("Yes"))
                                     {
                                         bSysAdmin = true;
                                     }

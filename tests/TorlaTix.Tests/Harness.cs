@@ -36,7 +36,7 @@ public class Host : IDisposable
     {
         get
         {
-            var dir = Path.GetDirectoryName(typeof(Host).Assembly.Location);
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "stubs"))) dir = Path.GetDirectoryName(dir);
             return dir;
         }
