@@ -164,12 +164,6 @@ static class Program
     static object Value(byte[] b, ref int p)
     {
         byte type = b[p++];
-        if (type == 0x26)
-        {
-            int n = b[p + 1];
-            p += 2 + n;
-            return n == 0 ? null : n == 8 ? BitConverter.ToInt64(b, p - n) : n == 4 ? BitConverter.ToInt32(b, p - n) : n == 2 ? BitConverter.ToInt16(b, p - n) : b[p - 1];
-        }
         if (type == 0xE7)
         {
             int max = BitConverter.ToUInt16(b, p);
