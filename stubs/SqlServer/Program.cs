@@ -1,10 +1,11 @@
 // Stand-in for Microsoft SQL Server, used because no SQL Server can run on these machines.
 // It listens on 127.0.0.1 at the port given on its command line, speaks the part of TDS 7.4 that
-// System.Data.SqlClient uses (PRELOGIN without encryption, LOGIN7 with a SQL login, SQL batches and
-// RPC sp_executesql) and hands each batch to TSql, which runs it on SQLite databases built at start
-// from seed/catalog.sql and seed/<database>.sql.
+// System.Data.SqlClient uses (PRELOGIN without encryption, LOGIN7 with a SQL login or integrated
+// security, SQL batches and RPC sp_executesql) and hands each batch to TSql, which runs it on
+// SQLite databases built at start from seed/catalog.sql and seed/<database>.sql.
 using System.Globalization;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -71,21 +72,12 @@ static class Program
             using var s = client.GetStream();
             while (true)
             {
-                var head = new byte[8];
-                s.ReadExactly(head);
-                var body = new MemoryStream();
-                for (var h = head; ; s.ReadExactly(h))
-                {
-                    var part = new byte[(h[2] << 8 | h[3]) - 8];
-                    s.ReadExactly(part);
-                    body.Write(part);
-                    if ((h[1] & 1) != 0) break;
-                }
-                var o = new Tds { Proc = head[0] == 3 };
-                if (head[0] == 0x12) o.PreLogin();
-                else if (head[0] == 0x10) db = Login(body.ToArray(), o, out login);
-                else if (head[0] == 6) o.Done(0xFD, 0x20, 0, 0);
-                else Run(head[0], body.ToArray(), db, login, o);
+                var body = Read(s, out byte type);
+                var o = new Tds { Proc = type == 3 };
+                if (type == 0x12) o.PreLogin();
+                else if (type == 0x10) db = Login(body, o, s, out login);
+                else if (type == 6) o.Done(0xFD, 0x20, 0, 0);
+                else Run(type, body, db, login, o);
                 o.Send(s);
             }
         }
@@ -93,7 +85,23 @@ static class Program
         finally { db?.Dispose(); client.Dispose(); }
     }
 
-    static SqliteConnection Login(byte[] b, Tds o, out string user)
+    // One message: the bodies of its packets, joined.
+    static byte[] Read(Stream s, out byte type)
+    {
+        var head = new byte[8];
+        s.ReadExactly(head);
+        type = head[0];
+        var body = new MemoryStream();
+        for (var h = head; ; s.ReadExactly(h))
+        {
+            var part = new byte[(h[2] << 8 | h[3]) - 8];
+            s.ReadExactly(part);
+            body.Write(part);
+            if ((h[1] & 1) != 0) return body.ToArray();
+        }
+    }
+
+    static SqliteConnection Login(byte[] b, Tds o, Stream s, out string user)
     {
         string Field(int at) => Encoding.Unicode.GetString(b, BitConverter.ToUInt16(b, at), BitConverter.ToUInt16(b, at + 2) * 2);
         user = Field(40);
@@ -106,14 +114,32 @@ static class Program
         }
         string database = Field(68);
         if (database == "") database = "master";
+        object password = Encoding.Unicode.GetString(pwd);
         if ((b[25] & 0x80) != 0)
-            return o.LoginFailed(18452, "Login failed. The login is from an untrusted domain and cannot be used with Integrated authentication.");
+        {
+            // Integrated security: the client's SSPI blobs go to NegotiateAuthentication, each answer
+            // back in an SSPI token, until it names the Windows user, who has no password.
+            using var sspi = new NegotiateAuthentication(new NegotiateAuthenticationServerOptions());
+            var blob = b.AsSpan(BitConverter.ToUInt16(b, 78), BitConverter.ToUInt16(b, 80)).ToArray();
+            NegotiateAuthenticationStatusCode status;
+            while ((blob = sspi.GetOutgoingBlob(blob, out status)) != null && status == NegotiateAuthenticationStatusCode.ContinueNeeded)
+            {
+                var t = new Tds();
+                t.Sspi(blob);
+                t.Send(s);
+                blob = Read(s, out _);
+            }
+            if (status != NegotiateAuthenticationStatusCode.Completed)
+                return o.LoginFailed(18452, "Login failed. The login is from an untrusted domain and cannot be used with Integrated authentication.");
+            user = sspi.RemoteIdentity.Name;
+            password = DBNull.Value;
+        }
         using (var master = Open("master"))
         using (var cmd = master.CreateCommand())
         {
-            cmd.CommandText = "SELECT count(*) FROM sys_sql_logins WHERE name = @name AND password = @password";
+            cmd.CommandText = "SELECT count(*) FROM sys_server_principals WHERE name = @name AND password IS @password";
             cmd.Parameters.AddWithValue("@name", user);
-            cmd.Parameters.AddWithValue("@password", Encoding.Unicode.GetString(pwd));
+            cmd.Parameters.AddWithValue("@password", password);
             if ((long)cmd.ExecuteScalar() == 0) return o.LoginFailed(18456, $"Login failed for user '{user}'.");
         }
         var db = Open(database);
@@ -232,6 +258,8 @@ class Tds
         Token(0xAD, t => { t.B(1); t.Bytes(new byte[] { 0x74, 0, 0, 4 }); t.BVar("Microsoft SQL Server"); t.Bytes(new byte[] { 15, 0, 0x07, 0xD0 }); });
         Done(0xFD, 0, 0, 0);
     }
+
+    public void Sspi(byte[] blob) { B(0xED); U16(blob.Length); Bytes(blob); }
 
     public SqliteConnection LoginFailed(int number, string message)
     {

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -47,6 +48,26 @@ public class DatabaseInfoTests : IClassFixture<SqlServerStub>
             Assert.Equal("MessageBoxForm: Please select a connection type, SQL or Windows", Assert.Single(dialogs));
             Assert.Equal("", window.TextOf("lblSQLServerInfo"));
         }
+    }
+
+    [Fact]
+    public void WindowsAuthenticationRunsAsTheCurrentWindowsLoginAndFailsForOneTheServerDoesNotAccept()
+    {
+        using (var window = Ui.Connect(port, null, null))
+        {
+            Assert.Contains(" Is Sysadmin  - Yes ", window.TextOf("lblSQLServerInfo"));
+            Assert.Contains(" Database SalesDemo  - exists ", window.TextOf("lblSQLServerInfo"));
+            Assert.All(DatabaseButtons(window), Assert.True);
+            window.Set("txtSQLInput", "select name from sys.databases where database_id > 4 order by name");
+            window.Press("btnRunQuery_Click");
+            Assert.Equal(" HRDemo \r\n SalesDemo \r\n", window.TextOf("txtSQLResult"));
+        }
+        string otherPassword = Path.GetTempFileName();
+        File.WriteAllText(otherPassword, "SQLSTUB:operator:Other#Windows1\n");
+        using (var other = SqlServerStub.WithWindowsLogins(otherPassword))
+        using (var window = Ui.Connect(other.Port, null, null))
+            Assert.Contains("Login failed", window.TextOf("lblSQLServerInfo"));
+        File.Delete(otherPassword);
     }
 
     [Fact]

@@ -18,13 +18,15 @@ public class Host : IDisposable
     public readonly int Port;
     readonly Process process;
 
-    public Host(string file, Func<int, string> arguments)
+    public Host(string file, Func<int, string> arguments, string ntlmUserFile = null)
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         Port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        process = Process.Start(new ProcessStartInfo(file, arguments(Port)) { UseShellExecute = false });
+        var start = new ProcessStartInfo(file, arguments(Port)) { UseShellExecute = false };
+        if (ntlmUserFile != null) start.EnvironmentVariables["NTLM_USER_FILE"] = ntlmUserFile;
+        process = Process.Start(start);
         for (var wait = Stopwatch.StartNew(); ; Thread.Sleep(200))
         {
             try { using (new TcpClient("127.0.0.1", Port)) return; }
@@ -48,7 +50,12 @@ public class Host : IDisposable
 /// <summary>The SQL Server stand-in of stubs/SqlServer, built by the README's test command.</summary>
 public class SqlServerStub : Host
 {
-    public SqlServerStub() : base("dotnet", port => Path.Combine(Root, "stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll") + " " + port) { }
+    public SqlServerStub() : base("dotnet", Arguments) { }
+
+    static string Arguments(int port) => Path.Combine(Root, "stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll") + " " + port;
+
+    /// <summary>Another stand-in, that takes its Windows logins from the given NTLM_USER_FILE.</summary>
+    public static Host WithWindowsLogins(string ntlmUserFile) => new Host("dotnet", Arguments, ntlmUserFile);
 }
 
 /// <summary>Drives the real window through its own fields and handlers.</summary>
@@ -66,11 +73,12 @@ public static class Ui
 
     public static string TextOf(this Form form, string field) => form.Get<Control>(field).Text;
 
+    /// <summary>Test Conection with SQL Authentication, or with Windows Authentication when login is null.</summary>
     public static TorlaTix.TorlaTix Connect(int port, string login = "sa", string password = "Stub#Admin1", string database = "SalesDemo")
     {
         var window = new TorlaTix.TorlaTix();
         window.Set("txtSQLServer", "localhost," + port);
-        window.Get<RadioButton>("rdoSQLAuthentication").Checked = true;
+        window.Get<RadioButton>(login == null ? "rdoWindowsAuthentication" : "rdoSQLAuthentication").Checked = true;
         window.Set("txtSQLLogin", login);
         window.Set("txtSQLPassword", password);
         window.Set("txtDatabase", database);

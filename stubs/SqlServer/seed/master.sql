@@ -5,10 +5,11 @@ INSERT INTO serverproperty VALUES
   ('@@language', 'us_english'), ('@@servername', 'SQLSTUB'), ('@@options', 5496),
   ('@@version', 'Microsoft SQL Server 2019 (RTM) - 15.0.2000.5 (X64) stand-in on SQLite');
 
-CREATE TABLE sys_sql_logins (name TEXT COLLATE NOCASE PRIMARY KEY, password TEXT);
-INSERT INTO sys_sql_logins VALUES ('sa', 'Stub#Admin1'), ('reader', 'Stub#Reader1');
+-- Logins: SQL logins with their passwords, and the Windows login of ../windows-login, which has none.
+CREATE TABLE sys_server_principals (name TEXT COLLATE NOCASE PRIMARY KEY, password TEXT);
+INSERT INTO sys_server_principals VALUES ('sa', 'Stub#Admin1'), ('reader', 'Stub#Reader1'), ('SQLSTUB\operator', NULL);
 CREATE TABLE sys_server_role_members (role TEXT COLLATE NOCASE, member TEXT COLLATE NOCASE);
-INSERT INTO sys_server_role_members VALUES ('sysadmin', 'sa');
+INSERT INTO sys_server_role_members VALUES ('sysadmin', 'sa'), ('sysadmin', 'SQLSTUB\operator');
 
 CREATE TABLE sys_databases (database_id INTEGER PRIMARY KEY, name TEXT COLLATE NOCASE, recovery_model_desc TEXT, compatibility_level INTEGER,
   collation_name TEXT, snapshot_isolation_state INTEGER, user_access_desc TEXT, state_desc TEXT, is_parameterization_forced INTEGER,
