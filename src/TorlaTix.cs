@@ -293,6 +293,7 @@ namespace TorlaTix
     "You may be interrested in our Database Health Tools."
     );
 
+                using (oSmtpClient)
                 using (MailMessage msg = new MailMessage())
                 {
                     msg.From = new MailAddress(txtFromEmail.Text);
@@ -402,7 +403,8 @@ namespace TorlaTix
         /// <summary>
         /// Builds the HTML performance report for the chosen database, writes it next to the
         /// executable, and emails it when an SMTP server is filled in. Query errors go to
-        /// txtResultInfo, and the file is still written with whatever sections succeeded.
+        /// txtResultInfo, and the file is still written with whatever sections succeeded. An
+        /// error writing the file goes there too.
         /// </summary>
         private void GatherInfoToSend()
         {
@@ -485,10 +487,12 @@ namespace TorlaTix
             sHTML.Append(String.Format(@"<br><span>{0:g}</span><br>", DateTime.Now));
             sHTML.Append(@"<h1>IXRORIO SimpleQ output Procedure Cache and other performance related database information</h1>");
 
-            // Returns before any file is written or any mail is sent.
+            // Returns before any file is written or any mail is sent. The message stays in
+            // txtResultInfo in place of the completion message.
             if (!(rdoSQLAuthentication.Checked || rdoWindowsAuthentication.Checked))
             {
                 MessageBox.Show(this, "Please select a connection type, SQL or Windows", "Select Type", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                txtResultInfo.Text = "Please select a connection type, SQL or Windows";
                 return;
             }
 
@@ -656,10 +660,19 @@ namespace TorlaTix
 
             sHTML.Append(@" </div> </body></html> ");
 
-            // WriteOutput overwrites the file when the name already exists.
-            WriteOutput(sHTML.ToString(), sOutFile);
+            // WriteOutput overwrites the file when the name already exists. An error writing it
+            // is shown in txtResultInfo.
+            try
+            {
+                WriteOutput(sHTML.ToString(), sOutFile);
+            }
+            catch (Exception oEx)
+            {
+                txtResultInfo.Text = oEx.Message.ToString();
+                return;
+            }
 
-            // The report file is written in every case. Mail goes out only when an SMTP server is
+            // Mail goes out only once the report file is written, and only when an SMTP server is
             // given.
             if (!String.IsNullOrEmpty(txtSMTPServer.Text))
             {
@@ -732,19 +745,19 @@ namespace TorlaTix
             oSB.Append(Environment.NewLine);
 
             // Procedure Cache
-            oSB.Append("Select  db.name, '\"' + replace(replace(replace(ob.SQL, char(13),''), char(10), ''), char(34), '') + '\"' as SQL, pl.execution_count,pl.min_elapsed_time,pl.max_elapsed_time,pl.last_elapsed_time,pl.total_elapsed_time,pl.total_worker_time,");
+            oSB.Append("Select  db.name, '\"' + replace(replace(replace(ob.text, char(13),''), char(10), ''), char(34), '') + '\"' as SQL, pl.execution_count,pl.min_elapsed_time,pl.max_elapsed_time,pl.last_elapsed_time,pl.total_elapsed_time,pl.total_worker_time,");
             oSB.Append(" pl.last_worker_time,pl.min_worker_time,pl.max_worker_time,pl.total_physical_reads,pl.last_physical_reads,pl.min_physical_reads,");
             oSB.Append(" pl.max_physical_reads,pl.total_logical_writes,pl.last_logical_writes,pl.min_logical_writes,pl.max_logical_writes,pl.total_logical_reads,");
             oSB.Append(" pl.last_logical_reads,pl.min_logical_reads,pl.max_logical_reads,pl.creation_time,pl.last_execution_time");
             oSB.Append(" from sys.dm_exec_query_stats pl");
                 oSB.Append(" join sys.dm_exec_cached_plans ph on pl.plan_handle = ph.plan_handle");
-                // syscacheobjects is joined on bucketid, so one query_stats row can pair with
-                // several cache rows in the same bucket.
-                oSB.Append(" join sys.syscacheobjects ob on ph.bucketid = ob.bucketid");
-                oSB.Append(" join sys.databases db on ob.dbid = db.database_id");
+                // Each plan's own text, and the database it was compiled in (its dbid attribute).
+                oSB.Append(" cross apply sys.dm_exec_sql_text(pl.plan_handle) ob");
+                oSB.Append(" cross apply sys.dm_exec_plan_attributes(pl.plan_handle) pa");
+                oSB.Append(" join sys.databases db on pa.attribute = 'dbid' and convert(int, pa.value) = db.database_id");
             // This excludes rows whose text contains this very query, so the report does not list
             // itself.
-            oSB.Append(" where ob.sql not like '%pl.execution_count%'");
+            oSB.Append(" where ob.text not like '%pl.execution_count%'");
             oSB.Append("and db.database_id = (select database_id from sys.databases where name = @DatabaseName)");
             oSB.Append(" order by pl.execution_count desc");
 
@@ -816,10 +829,11 @@ namespace TorlaTix
             oSB.Append(" INNER JOIN SYS.dm_db_partition_stats ParititionStats  ");  
             oSB.Append(" ON ParititionStats.index_id = UsageStats.index_id  ");  
             oSB.Append(" and ParititionStats.object_id = UsageStats.object_id  ");  
-            // An index counts as unused when the usage statistics show no user scans and no user
-            // seeks. Clustered indexes are excluded.
+            // An index counts as unused when the current database's usage statistics show no user
+            // scans and no user seeks. Clustered indexes are excluded.
             oSB.Append(" WHERE UsageStats.user_scans = 0  ");  
             oSB.Append(" AND UsageStats.user_seeks = 0  ");  
+            oSB.Append(" AND UsageStats.database_id = DB_ID()  ");
             oSB.Append(" AND PhysicalStats.page_count > @MinimumPageCount  ");  
             oSB.Append(" AND Indexes.type_desc != 'CLUSTERED'  ");  
             oSB.Append(" ORDER BY [Page_Count] DESC");
@@ -1364,8 +1378,13 @@ namespace TorlaTix
             oSB.Append(@" Select 'Server Trigger ', isnull(Name, '') Name from sys.server_triggers ");
             oSB.Append(Environment.NewLine);
 
-            // List any Database Level Triggers
-            oSB.Append(@" Select 'Database Trigger ', isnull(Name, '') Name from sys.triggers ");
+            // List any Database Level Triggers of the chosen database, or of master when none is
+            // given, where the toggle runs. Table triggers (parent_class 1) need ON their table.
+            oSB.Append(@" Declare @TriggerDB sysname = isnull(nullif(@DatabaseNameTrimmed, ''), 'master') ");
+            oSB.Append(Environment.NewLine);
+            oSB.Append(@" Declare @TriggerSQL nvarchar(max) = N'Select ''Database Trigger '', isnull(Name, '''') Name from ' + quotename(@TriggerDB) + N'.sys.triggers where parent_class = 0' ");
+            oSB.Append(Environment.NewLine);
+            oSB.Append(@" if db_id(@TriggerDB) is not null exec (@TriggerSQL) ");
             oSB.Append(Environment.NewLine);
 
 
@@ -1457,7 +1476,7 @@ namespace TorlaTix
             oSB.Append(" from sys.databases d ");
             oSB.Append(" join master.sys.master_files f on d.Database_id = f.database_id ");
             oSB.Append(" group by d.name ");
-            oSB.Append(" order by 'size MB' Desc ");
+            oSB.Append(" order by [size MB] Desc ");
             oSB.Append(Environment.NewLine);
 
 
@@ -1492,18 +1511,20 @@ namespace TorlaTix
                         oDA.SelectCommand.Parameters.AddWithValue("@DatabaseName", txtDatabase.Text);
                         oDA.SelectCommand.Parameters.AddWithValue("@DatabaseNameTrimmed", txtDatabase.Text.Trim());
 
+                        // A Fill error heads the info text that is shown below, with the rows read
+                        // before it.
                         try
                         {
                             oDA.Fill(oDS);
                         }
                         catch (SqlException oEx)
                         {
-                            lblSQLServerInfo.Text = oEx.Message.ToString();
+                            sSuccessInfo.Append(String.Format("{0}\r\n", oEx.Message));
                             
                         }
                         catch (Exception oEx)
                         {
-                            lblSQLServerInfo.Text = oEx.Message.ToString();
+                            sSuccessInfo.Append(String.Format("{0}\r\n", oEx.Message));
                             
                         }
                         oCNN.Close();
@@ -1819,7 +1840,7 @@ namespace TorlaTix
                         }
 
                         // This overwrites any "No Results" set in the loop, so a run that returns
-                        // tables always ends with "Done".
+                        // tables ends with "Done" unless Fill failed.
                         txtSQLResult.Text = "Done";
 
 
@@ -1829,6 +1850,12 @@ namespace TorlaTix
                     {
                         txtSQLResult.Text = "No Results";
 
+                    }
+
+                    // When Fill fails, the error message collected in oSB is shown here.
+                    if (oSB.Length > 0)
+                    {
+                        txtSQLResult.Text = oSB.ToString();
                     }
                 }
 
@@ -2139,7 +2166,11 @@ namespace TorlaTix
 
             GatherInfoToSend();
 
-            txtResultInfo.Text = String.Format("Gather Info has completed {0:g}", DateTime.Now);
+            // An error that GatherInfoToSend put in txtResultInfo stays in view.
+            if (String.IsNullOrEmpty(txtResultInfo.Text))
+            {
+                txtResultInfo.Text = String.Format("Gather Info has completed {0:g}", DateTime.Now);
+            }
 
             btnClearProc.Enabled = true;
             btnSendInfo.Enabled = true;

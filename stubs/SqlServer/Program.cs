@@ -52,7 +52,7 @@ static class Program
     // tables resolve from any database; null when there is no such database.
     static SqliteConnection Open(string name)
     {
-        string file = Directory.GetFiles(dataDir, "*.db").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
+        string file = DatabaseFile(name);
         if (file == null) return null;
         var db = new SqliteConnection("Pooling=False;Data Source=" + file);
         db.Open();
@@ -62,6 +62,9 @@ static class Program
         cmd.ExecuteNonQuery();
         return db;
     }
+
+    // A database's file, found by its name case-insensitively; null when there is none.
+    public static string DatabaseFile(string name) => Directory.GetFiles(dataDir, "*.db").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase));
 
     static void Serve(TcpClient client)
     {

@@ -3,6 +3,7 @@
 // statement is rewritten into SQLite's dialect and run by SQLite. A sys.X view is the table sys_X,
 // a table-valued sys function is that table filtered on its first columns (NULL meaning any), an
 // extended procedure is a table of the same name, and @@X is a row of the serverproperty table.
+// In database.sys.X, the table is that database's, attached under its name.
 using System.Text;
 using Microsoft.Data.Sqlite;
 
@@ -117,11 +118,17 @@ class TSql
 
     void Simple(string u, int a, int e)
     {
-        if (u == "DECLARE") { for (int i = a + 1; i < e; i++) if (t[i].StartsWith('@')) vars[t[i]] = null; }
+        if (u == "DECLARE")
+        {
+            int set = t.IndexOf("=", a, e - a);
+            for (int i = a + 1; i < (set > 0 ? set : e); i++) if (t[i].StartsWith('@')) vars[t[i]] = null;
+            if (set > 0) vars[t[a + 1]] = Scalar("SELECT " + Sql(set + 1, e));
+        }
         else if (u is "SET" or "SELECT" && T(a + 1).StartsWith('@') && !T(a + 1).StartsWith("@@") && T(a + 2) == "=") vars[t[a + 1]] = Scalar("SELECT " + Sql(a + 3, e));
         else if (u == "SET") { }
+        else if (u is "EXEC" or "EXECUTE" && T(a + 1) == "(") new TSql(db, vars, o).Run((string)Scalar("SELECT " + Sql(a + 1, e)));
         else if (u is "EXEC" or "EXECUTE") Exec(a + 1, e);
-        else if (u == "DBCC" && Up(T(a + 1)) == "FREEPROCCACHE") Query("DELETE FROM sys_dm_exec_query_stats; DELETE FROM sys_dm_exec_cached_plans; DELETE FROM sys_syscacheobjects");
+        else if (u == "DBCC" && Up(T(a + 1)) == "FREEPROCCACHE") Query("DELETE FROM sys_dm_exec_query_stats; DELETE FROM sys_dm_exec_cached_plans; DELETE FROM sys_dm_exec_plan_attributes");
         else if (u == "DBCC") Query("SELECT * FROM dbcc_" + T(a + 1));
         else if (u is "DISABLE" or "ENABLE" && Up(T(a + 1)) == "TRIGGER")
         {
@@ -190,7 +197,7 @@ class TSql
             if (u == "WITH" && next == "(" || u == "DBO" && next == ".") { i = u == "DBO" ? i + 1 : Close(i + 1); continue; }
             if (u == "ORDER" && next == "BY") orderBy = true;
             if (w == "(" && next == "SELECT") { int c = Close(i); w = "(" + Sql(i + 1, c) + ")"; i = c; }
-            else if (orderBy && w.StartsWith('\'')) w = "\"" + w[1..^1] + "\"";
+            else if (orderBy && w.StartsWith('\'')) throw new TSqlError(408, "A constant expression was encountered in the ORDER BY list, position 1.");
             else if (w == "+" && (IsText(t[i - 1]) || IsText(T(i + 1)))) w = "||";
             else if (w.StartsWith("@@")) w = $"(SELECT value FROM serverproperty WHERE name = '{w}')";
             else if (u == "CROSS" && next == "APPLY")
@@ -202,6 +209,7 @@ class TSql
             }
             else if (u == "SYS" && next == ".")
             {
+                if (prev == ".") Attach(t[i - 2].Trim('[', ']'));
                 w = "sys_" + t[i += 2];
                 if (T(i + 1) == "(") { int c = Close(i + 1); w = $"(SELECT * FROM {w} WHERE {Filter(w, i + 1, c, "")})"; i = c; }
             }
@@ -232,6 +240,15 @@ class TSql
                 start = i + 1;
             }
         }
+    }
+
+    // database.sys.X reads that database: its file is attached under its name, once a connection.
+    void Attach(string name)
+    {
+        vars["@__attach"] = name;
+        if ((long)Scalar("SELECT count(*) FROM pragma_database_list WHERE name = @__attach COLLATE NOCASE") > 0) return;
+        vars["@__file"] = Program.DatabaseFile(name) ?? throw new TSqlError(911, $"Database '{name}' does not exist. Make sure that the name is entered correctly.");
+        Query("ATTACH DATABASE @__file AS @__attach");
     }
 
     // Conditions that match a table-valued function's arguments in (open, close) to the first
@@ -265,6 +282,7 @@ class TSql
             "DB_ID" => $"(SELECT database_id FROM sys_databases WHERE name = {(args.Count > 0 ? A(0) : "@__db")})",
             "DB_NAME" => args.Count > 0 ? $"(SELECT name FROM sys_databases WHERE database_id = {A(0)})" : "@__db",
             "OBJECT_NAME" => $"(SELECT name FROM sys_objects WHERE object_id = {A(0)})",
+            "QUOTENAME" => $"('[' || replace({A(0)}, ']', ']]') || ']')",
             "CHARINDEX" => $"instr({A(1)}, {A(0)})",
             "SUBSTRING" => $"substr({A(0)}, {A(1)}, {A(2)})",
             _ => null

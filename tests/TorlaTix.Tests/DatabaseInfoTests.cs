@@ -87,6 +87,15 @@ public class DatabaseInfoTests : IClassFixture<SqlServerStub>
             window.Press("btnRunQuery_Click");
             Assert.Equal(" trg_ddl_guard , 0 \r\n trg_audit_logins , 0 \r\n", window.TextOf("txtSQLResult"));
         }
+        using (var window = Ui.Connect(port))
+        {
+            Assert.Contains(" Database Trigger   - trg_sales_schema ", window.TextOf("lblSQLServerInfo"));
+            window.Press("btnDisableTriggers_Click");
+            Assert.Equal("ENABLE TRIGGER", window.Get<Button>("btnDisableTriggers").Text);
+            window.Set("txtSQLInput", "select name, is_disabled from sys.triggers");
+            window.Press("btnRunQuery_Click");
+            Assert.Equal(" trg_sales_schema , 1 \r\n", window.TextOf("txtSQLResult"));
+        }
         using (var window = Ui.Connect(port, "reader", "Stub#Reader1", ""))
             Assert.False(window.Get<Button>("btnDisableTriggers").Enabled);
     }

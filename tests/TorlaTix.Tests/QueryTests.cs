@@ -48,6 +48,9 @@ public class QueryTests : IClassFixture<SqlServerStub>
             var file = Assert.Single(Directory.GetFiles(logs, "*.csv").Except(before));
             Assert.Equal(new[] { "id,name,code", "1,Acme Corp,'00123", "2,\"Bolt, Nut & Co\",B-77", "3,Cobalt Ltd,'00456" }, File.ReadAllLines(file));
             File.Delete(file);
+            window.Set("txtSQLInput", "select nosuch from Customers");
+            window.Press("btnExportCSV_Click");
+            Assert.Contains("no such column: nosuch", window.TextOf("txtSQLResult"));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
@@ -32,12 +33,27 @@ public class SendInfoTests : IClassFixture<SqlServerStub>, IDisposable
                 "<td class=\"CELCLR ThirtyThree lft\">Orders</td>", "that should be re-organized", "IX_Orders_Date", "that should be re-built", "IX_Orders_Amount",
                 "Inused Indexes in database SalesDemo  From Statistics", "NOT From Statistics", "<td class=\"lft CELCLR\">us_english</td>" })
                 Assert.Contains(part, report);
+            string cache = report.Substring(report.IndexOf("Procedure Cache for database"));
+            Assert.Equal(3, Regex.Matches(cache.Substring(0, cache.IndexOf("</table>")), "<textarea").Count);
+
+            // A failed query, and a report file that cannot be written, are shown, not overwritten.
+            var blocked = Enumerable.Range(0, 10).Select(s => Path.Combine(Ui.AppFolder, DateTime.Now.AddSeconds(s).ToString("yyyyMMdd_yyyyMMdd_HHmmss") + "_SimpleQ_Output_HTML.html")).ToList();
+            blocked.ForEach(d => Directory.CreateDirectory(d));
+            try { window.Press("btnSendInfo_Click"); }
+            finally { blocked.ForEach(d => Directory.Delete(d)); }
+            Assert.Contains("is denied", window.TextOf("txtResultInfo"));
+            Assert.True(window.Get<Button>("btnSendInfo").Enabled);
+            window.Set("txtSQLPassword", "wrong");
+            window.Press("btnSendInfo_Click");
+            Assert.StartsWith("Login failed for user 'sa'.", window.TextOf("txtResultInfo"));
+            Clean();
         }
         using (var window = new TorlaTix.TorlaTix())
         {
             var dialogs = Ui.Answering("OK", () => window.Press("btnSendInfo_Click"));
             Assert.Equal("MessageBoxForm: Please select a connection type, SQL or Windows", Assert.Single(dialogs));
             Assert.Empty(Ui.Files("*.html"));
+            Assert.Equal("Please select a connection type, SQL or Windows", window.TextOf("txtResultInfo"));
         }
     }
 

@@ -11,3 +11,4 @@ INSERT INTO sys_indexes VALUES (1001, 1, 'PK_Customers', 'CLUSTERED', 1), (1002,
   (1002, 2, 'IX_Orders_Date', 'NONCLUSTERED', 0), (1002, 3, 'IX_Orders_Amount', 'NONCLUSTERED', 0);
 INSERT INTO sys_sysindexes VALUES (1001, 1, 1500, 40), (1002, 1, 25000, 900);
 INSERT INTO sys_dm_db_partition_stats VALUES (1001, 1, 1500), (1002, 1, 25000), (1002, 2, 25000), (1002, 3, 25000);
+INSERT INTO sys_triggers (name) VALUES ('trg_sales_schema');

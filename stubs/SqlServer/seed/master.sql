@@ -63,9 +63,8 @@ INSERT INTO sys_dm_exec_query_plan VALUES
   ('0x0603', 5, '<ShowPlanXML xmlns="http://schemas.microsoft.com/sqlserver/2004/07/showplan" Version="1.5"><BatchSequence><Batch><Statements><StmtSimple StatementText="SELECT * FROM Customers" StatementType="SELECT"><QueryPlan><RelOp PhysicalOp="Clustered Index Scan" LogicalOp="Clustered Index Scan"><IndexScan><Object Table="[Customers]" Index="[PK_Customers]" /></IndexScan></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>');
 CREATE TABLE sys_dm_exec_cached_plans (plan_handle TEXT, bucketid INTEGER);
 INSERT INTO sys_dm_exec_cached_plans VALUES ('0x0601', 101), ('0x0602', 102), ('0x0603', 103);
-CREATE TABLE sys_syscacheobjects (bucketid INTEGER, dbid INTEGER, sql TEXT);
-INSERT INTO sys_syscacheobjects VALUES (101, 5, 'SELECT o.id, o.amount FROM Orders o WHERE o.order_date > @from'),
-  (102, 5, 'SELECT c.name, SUM(o.amount) FROM Customers c JOIN Orders o ON o.customer_id = c.id GROUP BY c.name'), (103, 5, 'SELECT * FROM Customers WHERE city = @city');
+CREATE TABLE sys_dm_exec_plan_attributes (plan_handle TEXT, attribute TEXT, value);
+INSERT INTO sys_dm_exec_plan_attributes VALUES ('0x0601', 'dbid', 5), ('0x0602', 'dbid', 5), ('0x0603', 'dbid', 5);
 
 -- Index statistics of SalesDemo; a table-valued function's parameters are its first columns.
 CREATE TABLE sys_dm_db_index_physical_stats (database_id INTEGER, object_id INTEGER, index_id INTEGER, partition_number INTEGER, mode TEXT,
