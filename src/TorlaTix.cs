@@ -23,8 +23,8 @@ namespace TorlaTix
         private string sMasterConnectionString = "";
 
         private IContainer components;
-        private TabPage tabInstallProgress;
-        private TabPage tabDatabaseSetup;
+        private TabPage tabQuery;
+        private TabPage tabDatabaseInfo;
         private GroupBox grpSQLServer;
         private Button btnTestSQLConnection;
         private TextBox txtSQLPassword;
@@ -36,7 +36,7 @@ namespace TorlaTix
         private Label lblDatabase;
         private TextBox txtSQLServer;
         private Label lblSQLServer;
-        private TabControl tabInstallWizard;
+        private TabControl tabMain;
         private MenuStrip TraverseSyncMenu;
         private ToolStripMenuItem helpToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
@@ -94,15 +94,15 @@ namespace TorlaTix
             // These offsets are taken from the designer layout so the resize handlers keep each
             // control the same distance from the bottom and right edges. For example, a tab height
             // of 580 and a button top of 515 give an offset of 65.
-            iSQLBtnTop = tabInstallWizard.Height - btnRunQuery.Top;
-            iSQLBtnLeft = tabInstallWizard.Width - btnRunQuery.Left;
+            iSQLBtnTop = tabMain.Height - btnRunQuery.Top;
+            iSQLBtnLeft = tabMain.Width - btnRunQuery.Left;
 
-            iEXPBtnTop = tabInstallWizard.Height - btnExportCSV.Top;
-            iEXPBtnLeft = tabInstallWizard.Width - btnExportCSV.Left;
+            iEXPBtnTop = tabMain.Height - btnExportCSV.Top;
+            iEXPBtnLeft = tabMain.Width - btnExportCSV.Left;
 
             // This is the height the result box lacks against the tab control. Resizing keeps that
             // gap fixed, so the box grows and shrinks with the window.
-            iSQLResultHeight = tabInstallWizard.Height - txtSQLResult.Height;
+            iSQLResultHeight = tabMain.Height - txtSQLResult.Height;
 
 
             try
@@ -136,45 +136,45 @@ namespace TorlaTix
 
              if (this.Width < 875) { this.Width = 875; }
 
-             tabInstallWizard.Width = this.Width - 32;
-             tabInstallWizard.Height = this.Height - 70;
+             tabMain.Width = this.Width - 32;
+             tabMain.Height = this.Height - 70;
 
-             tabDatabaseSetup.Width = this.Width - 32;
-             tabDatabaseSetup.Height = this.Height - 70;
+             tabDatabaseInfo.Width = this.Width - 32;
+             tabDatabaseInfo.Height = this.Height - 70;
 
-             tabInstallProgress.Width = this.Width - 32;
-             tabInstallProgress.Height = this.Height - 70;
+             tabQuery.Width = this.Width - 32;
+             tabQuery.Height = this.Height - 70;
 
              tabSendInfo.Width = this.Width - 32;
              tabSendInfo.Height = this.Height - 70;
 
              grpServerInfo.Width = this.Width - 78;
              grpSQLServer.Width = this.Width - 78;
-             grpServerInfo.Height = tabInstallWizard.Height - 200;
+             grpServerInfo.Height = tabMain.Height - 200;
 
              txtSQLInput.Width = this.Width - 78;
              txtSQLResult.Width = this.Width - 78;
 
-             txtSQLResult.Height = tabInstallWizard.Height - 217;
+             txtSQLResult.Height = tabMain.Height - 217;
 
              lblSQLServerInfo.Width = this.Width - 81;
-             lblSQLServerInfo.Height = tabInstallWizard.Height - 220;
+             lblSQLServerInfo.Height = tabMain.Height - 220;
 
              // These fixed positions are overwritten a few lines down by the offsets captured in
              // the constructor. The offsets decide where the buttons end up.
-             btnRunQuery.Top = tabInstallWizard.Height - 55;
-             btnRunQuery.Left = tabInstallWizard.Width - 150;
+             btnRunQuery.Top = tabMain.Height - 55;
+             btnRunQuery.Left = tabMain.Width - 150;
 
-             btnExportCSV.Top = tabInstallWizard.Height - 55;
-             btnExportCSV.Left = tabInstallWizard.Width - 450;
+             btnExportCSV.Top = tabMain.Height - 55;
+             btnExportCSV.Left = tabMain.Width - 450;
 
-             btnRunQuery.Top = tabInstallWizard.Height - (int)iSQLBtnTop;
-             btnRunQuery.Left = tabInstallWizard.Width - (int)iSQLBtnLeft;
+             btnRunQuery.Top = tabMain.Height - (int)iSQLBtnTop;
+             btnRunQuery.Left = tabMain.Width - (int)iSQLBtnLeft;
 
-             btnExportCSV.Top = tabInstallWizard.Height - (int)iEXPBtnTop;
-             btnExportCSV.Left = tabInstallWizard.Width - (int)iEXPBtnLeft;
+             btnExportCSV.Top = tabMain.Height - (int)iEXPBtnTop;
+             btnExportCSV.Left = tabMain.Width - (int)iEXPBtnLeft;
 
-             txtSQLResult.Height = tabInstallWizard.Height - (int)iSQLResultHeight;
+             txtSQLResult.Height = tabMain.Height - (int)iSQLResultHeight;
 
 
         }
@@ -187,38 +187,38 @@ namespace TorlaTix
 
             if (this.Width < 875) { this.Width = 875; }
 
-            tabInstallWizard.Width = this.Width - 32;
-            tabInstallWizard.Height = this.Height - 70;
+            tabMain.Width = this.Width - 32;
+            tabMain.Height = this.Height - 70;
 
-            tabInstallProgress.Width = this.Width - 32;
-            tabInstallProgress.Height = this.Height - 70;
+            tabQuery.Width = this.Width - 32;
+            tabQuery.Height = this.Height - 70;
 
             tabSendInfo.Width = this.Width - 32;
             tabSendInfo.Height = this.Height - 70;
 
             grpServerInfo.Width = this.Width - 78;
             grpSQLServer.Width = this.Width - 78;
-            grpServerInfo.Height = tabInstallWizard.Height - 200;
+            grpServerInfo.Height = tabMain.Height - 200;
 
             txtSQLInput.Width = this.Width - 78;
             txtSQLResult.Width = this.Width - 78;
 
             lblSQLServerInfo.Width = this.Width - 81;
-            lblSQLServerInfo.Height = tabInstallWizard.Height - 220;
+            lblSQLServerInfo.Height = tabMain.Height - 220;
 
-            txtSQLResult.Height = tabInstallWizard.Height - 217;
+            txtSQLResult.Height = tabMain.Height - 217;
 
-            btnRunQuery.Top = tabInstallWizard.Height - 55;
-            btnRunQuery.Left = tabInstallWizard.Width - 170;
+            btnRunQuery.Top = tabMain.Height - 55;
+            btnRunQuery.Left = tabMain.Width - 170;
 
             // The constructor offsets win over the fixed values just above.
-            btnRunQuery.Top = tabInstallWizard.Height - (int)iSQLBtnTop;
-            btnRunQuery.Left = tabInstallWizard.Width - (int)iSQLBtnLeft;
+            btnRunQuery.Top = tabMain.Height - (int)iSQLBtnTop;
+            btnRunQuery.Left = tabMain.Width - (int)iSQLBtnLeft;
 
-            btnExportCSV.Top = tabInstallWizard.Height - (int)iEXPBtnTop;
-            btnExportCSV.Left = tabInstallWizard.Width - (int)iEXPBtnLeft;
+            btnExportCSV.Top = tabMain.Height - (int)iEXPBtnTop;
+            btnExportCSV.Left = tabMain.Width - (int)iEXPBtnLeft;
 
-            txtSQLResult.Height = tabInstallWizard.Height - (int)iSQLResultHeight;
+            txtSQLResult.Height = tabMain.Height - (int)iSQLResultHeight;
 
         }
 
@@ -2198,12 +2198,12 @@ namespace TorlaTix
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TorlaTix));
-            this.tabInstallProgress = new System.Windows.Forms.TabPage();
+            this.tabQuery = new System.Windows.Forms.TabPage();
             this.btnExportCSV = new System.Windows.Forms.Button();
             this.btnRunQuery = new System.Windows.Forms.Button();
             this.txtSQLResult = new System.Windows.Forms.TextBox();
             this.txtSQLInput = new System.Windows.Forms.TextBox();
-            this.tabDatabaseSetup = new System.Windows.Forms.TabPage();
+            this.tabDatabaseInfo = new System.Windows.Forms.TabPage();
             this.grpServerInfo = new System.Windows.Forms.GroupBox();
             this.lblSQLServerInfo = new System.Windows.Forms.TextBox();
             this.grpSQLServer = new System.Windows.Forms.GroupBox();
@@ -2219,7 +2219,7 @@ namespace TorlaTix
             this.lblDatabase = new System.Windows.Forms.Label();
             this.txtSQLServer = new System.Windows.Forms.TextBox();
             this.lblSQLServer = new System.Windows.Forms.Label();
-            this.tabInstallWizard = new System.Windows.Forms.TabControl();
+            this.tabMain = new System.Windows.Forms.TabControl();
             this.tabSendInfo = new System.Windows.Forms.TabPage();
             this.chkCaptureSQLPlan = new System.Windows.Forms.CheckBox();
             this.txtResultInfo = new System.Windows.Forms.TextBox();
@@ -2243,28 +2243,28 @@ namespace TorlaTix
             this.TraverseSyncMenu = new System.Windows.Forms.MenuStrip();
             this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.tabInstallProgress.SuspendLayout();
-            this.tabDatabaseSetup.SuspendLayout();
+            this.tabQuery.SuspendLayout();
+            this.tabDatabaseInfo.SuspendLayout();
             this.grpServerInfo.SuspendLayout();
             this.grpSQLServer.SuspendLayout();
-            this.tabInstallWizard.SuspendLayout();
+            this.tabMain.SuspendLayout();
             this.tabSendInfo.SuspendLayout();
             this.TraverseSyncMenu.SuspendLayout();
             this.SuspendLayout();
             // 
-            // tabInstallProgress
+            // tabQuery
             // 
-            this.tabInstallProgress.BackColor = System.Drawing.Color.AliceBlue;
-            this.tabInstallProgress.Controls.Add(this.btnExportCSV);
-            this.tabInstallProgress.Controls.Add(this.btnRunQuery);
-            this.tabInstallProgress.Controls.Add(this.txtSQLResult);
-            this.tabInstallProgress.Controls.Add(this.txtSQLInput);
-            this.tabInstallProgress.Location = new System.Drawing.Point(4, 22);
-            this.tabInstallProgress.Name = "tabInstallProgress";
-            this.tabInstallProgress.Padding = new System.Windows.Forms.Padding(3);
-            this.tabInstallProgress.Size = new System.Drawing.Size(835, 554);
-            this.tabInstallProgress.TabIndex = 5;
-            this.tabInstallProgress.Text = "Query";
+            this.tabQuery.BackColor = System.Drawing.Color.AliceBlue;
+            this.tabQuery.Controls.Add(this.btnExportCSV);
+            this.tabQuery.Controls.Add(this.btnRunQuery);
+            this.tabQuery.Controls.Add(this.txtSQLResult);
+            this.tabQuery.Controls.Add(this.txtSQLInput);
+            this.tabQuery.Location = new System.Drawing.Point(4, 22);
+            this.tabQuery.Name = "tabQuery";
+            this.tabQuery.Padding = new System.Windows.Forms.Padding(3);
+            this.tabQuery.Size = new System.Drawing.Size(835, 554);
+            this.tabQuery.TabIndex = 5;
+            this.tabQuery.Text = "Query";
             // 
             // btnExportCSV
             // 
@@ -2315,17 +2315,17 @@ namespace TorlaTix
             this.txtSQLInput.Size = new System.Drawing.Size(823, 141);
             this.txtSQLInput.TabIndex = 2;
             // 
-            // tabDatabaseSetup
+            // tabDatabaseInfo
             // 
-            this.tabDatabaseSetup.BackColor = System.Drawing.Color.AliceBlue;
-            this.tabDatabaseSetup.Controls.Add(this.grpServerInfo);
-            this.tabDatabaseSetup.Controls.Add(this.grpSQLServer);
-            this.tabDatabaseSetup.Location = new System.Drawing.Point(4, 22);
-            this.tabDatabaseSetup.Name = "tabDatabaseSetup";
-            this.tabDatabaseSetup.Padding = new System.Windows.Forms.Padding(3);
-            this.tabDatabaseSetup.Size = new System.Drawing.Size(835, 554);
-            this.tabDatabaseSetup.TabIndex = 3;
-            this.tabDatabaseSetup.Text = "Database Info";
+            this.tabDatabaseInfo.BackColor = System.Drawing.Color.AliceBlue;
+            this.tabDatabaseInfo.Controls.Add(this.grpServerInfo);
+            this.tabDatabaseInfo.Controls.Add(this.grpSQLServer);
+            this.tabDatabaseInfo.Location = new System.Drawing.Point(4, 22);
+            this.tabDatabaseInfo.Name = "tabDatabaseInfo";
+            this.tabDatabaseInfo.Padding = new System.Windows.Forms.Padding(3);
+            this.tabDatabaseInfo.Size = new System.Drawing.Size(835, 554);
+            this.tabDatabaseInfo.TabIndex = 3;
+            this.tabDatabaseInfo.Text = "Database Info";
             // 
             // grpServerInfo
             // 
@@ -2496,16 +2496,16 @@ namespace TorlaTix
             this.lblSQLServer.TabIndex = 0;
             this.lblSQLServer.Text = "SQL Server:";
             // 
-            // tabInstallWizard
+            // tabMain
             // 
-            this.tabInstallWizard.Controls.Add(this.tabDatabaseSetup);
-            this.tabInstallWizard.Controls.Add(this.tabInstallProgress);
-            this.tabInstallWizard.Controls.Add(this.tabSendInfo);
-            this.tabInstallWizard.Location = new System.Drawing.Point(12, 37);
-            this.tabInstallWizard.Name = "tabInstallWizard";
-            this.tabInstallWizard.SelectedIndex = 0;
-            this.tabInstallWizard.Size = new System.Drawing.Size(843, 580);
-            this.tabInstallWizard.TabIndex = 1;
+            this.tabMain.Controls.Add(this.tabDatabaseInfo);
+            this.tabMain.Controls.Add(this.tabQuery);
+            this.tabMain.Controls.Add(this.tabSendInfo);
+            this.tabMain.Location = new System.Drawing.Point(12, 37);
+            this.tabMain.Name = "tabMain";
+            this.tabMain.SelectedIndex = 0;
+            this.tabMain.Size = new System.Drawing.Size(843, 580);
+            this.tabMain.TabIndex = 1;
             // 
             // tabSendInfo
             // 
@@ -2758,18 +2758,18 @@ namespace TorlaTix
             this.BackColor = System.Drawing.Color.AliceBlue;
             this.ClientSize = new System.Drawing.Size(867, 616);
             this.Controls.Add(this.TraverseSyncMenu);
-            this.Controls.Add(this.tabInstallWizard);
+            this.Controls.Add(this.tabMain);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "TorlaTix";
             this.Text = "IXRORIO Simple SQL Query";
-            this.tabInstallProgress.ResumeLayout(false);
-            this.tabInstallProgress.PerformLayout();
-            this.tabDatabaseSetup.ResumeLayout(false);
+            this.tabQuery.ResumeLayout(false);
+            this.tabQuery.PerformLayout();
+            this.tabDatabaseInfo.ResumeLayout(false);
             this.grpServerInfo.ResumeLayout(false);
             this.grpServerInfo.PerformLayout();
             this.grpSQLServer.ResumeLayout(false);
             this.grpSQLServer.PerformLayout();
-            this.tabInstallWizard.ResumeLayout(false);
+            this.tabMain.ResumeLayout(false);
             this.tabSendInfo.ResumeLayout(false);
             this.tabSendInfo.PerformLayout();
             this.TraverseSyncMenu.ResumeLayout(false);

@@ -15,7 +15,7 @@ public class WindowTests
             timer.Tick += (s, e) =>
             {
                 window = Application.OpenForms.OfType<TorlaTix.TorlaTix>().First();
-                tabs = window.Get<TabControl>("tabInstallWizard").TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
+                tabs = window.Get<TabControl>("tabMain").TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
                 Assert.False(window.Get<Button>("btnRunQuery").Enabled || window.Get<Button>("btnExportCSV").Enabled || window.Get<Button>("btnDisableTriggers").Enabled);
                 window.Close();
             };
@@ -43,7 +43,7 @@ public class WindowTests
     {
         using (var window = new TorlaTix.TorlaTix())
         {
-            var tab = window.Get<TabControl>("tabInstallWizard");
+            var tab = window.Get<TabControl>("tabMain");
             var run = window.Get<Button>("btnRunQuery");
             int fromBottom = tab.Height - run.Top, fromRight = tab.Width - run.Left;
             window.Size = new Size(500, 400);
