@@ -224,8 +224,8 @@ namespace TorlaTix
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            PCSSQLAbout svOne = new PCSSQLAbout();
-            svOne.ShowDialog();
+            PCSSQLAbout oAbout = new PCSSQLAbout();
+            oAbout.ShowDialog();
         }
 
         /// <summary>
