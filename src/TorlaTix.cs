@@ -412,7 +412,6 @@ namespace TorlaTix
                         
             StringBuilder oSB = new StringBuilder();
             StringBuilder sHTML = new StringBuilder();
-            StringBuilder sTHTML = new StringBuilder();
             
             DataSet oDS = new DataSet();
                       
@@ -1767,7 +1766,6 @@ namespace TorlaTix
                         {
                             if (oDT.Rows.Count > 0)
                             {
-                                int iColCount = oDT.Columns.Count;
 
                                 Guid oGuid = Guid.NewGuid();
 
@@ -1798,7 +1796,6 @@ namespace TorlaTix
                                         foreach (DataColumn c in oDT.Columns)
                                         {
 
-                                            String sColType = c.DataType.Name.ToString();
 
 
                                             // Numeric-looking text in string columns gets a
