@@ -61,8 +61,8 @@ INSERT INTO sys_dm_exec_query_plan VALUES
   ('0x0601', 5, '<ShowPlanXML xmlns="http://schemas.microsoft.com/sqlserver/2004/07/showplan" Version="1.5"><BatchSequence><Batch><Statements><StmtSimple StatementText="SELECT o.id, o.amount FROM Orders o" StatementType="SELECT"><QueryPlan><RelOp PhysicalOp="Index Seek" LogicalOp="Index Seek"><IndexScan><Object Table="[Orders]" Index="[IX_Orders_Date]" /></IndexScan></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>'),
   ('0x0602', 5, '<ShowPlanXML xmlns="http://schemas.microsoft.com/sqlserver/2004/07/showplan" Version="1.5"><BatchSequence><Batch><Statements><StmtSimple StatementText="SELECT c.name, SUM(o.amount)" StatementType="SELECT"><QueryPlan><RelOp PhysicalOp="Hash Match" LogicalOp="Aggregate"><RelOp PhysicalOp="Clustered Index Scan" LogicalOp="Clustered Index Scan"><IndexScan><Object Table="[Orders]" Index="[PK_Orders]" /></IndexScan></RelOp></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>'),
   ('0x0603', 5, '<ShowPlanXML xmlns="http://schemas.microsoft.com/sqlserver/2004/07/showplan" Version="1.5"><BatchSequence><Batch><Statements><StmtSimple StatementText="SELECT * FROM Customers" StatementType="SELECT"><QueryPlan><RelOp PhysicalOp="Clustered Index Scan" LogicalOp="Clustered Index Scan"><IndexScan><Object Table="[Customers]" Index="[PK_Customers]" /></IndexScan></RelOp></QueryPlan></StmtSimple></Statements></Batch></BatchSequence></ShowPlanXML>');
-CREATE TABLE sys_dm_exec_cached_plans (plan_handle TEXT, bucketid INTEGER);
-INSERT INTO sys_dm_exec_cached_plans VALUES ('0x0601', 101), ('0x0602', 102), ('0x0603', 103);
+CREATE TABLE sys_dm_exec_cached_plans (plan_handle TEXT);
+INSERT INTO sys_dm_exec_cached_plans VALUES ('0x0601'), ('0x0602'), ('0x0603');
 CREATE TABLE sys_dm_exec_plan_attributes (plan_handle TEXT, attribute TEXT, value);
 INSERT INTO sys_dm_exec_plan_attributes VALUES ('0x0601', 'dbid', 5), ('0x0602', 'dbid', 5), ('0x0603', 'dbid', 5);
 
